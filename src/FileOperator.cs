@@ -66,7 +66,7 @@ namespace iCamera
                 if (!Directory.Exists(Path))
                     Directory.CreateDirectory(Path);
                 //创建文件
-                fs = new FileStream(Path + "\\" + Name + ".txt", FileMode.Create);
+                fs = new FileStream(Path + "/" + Name + ".txt", FileMode.Create);
                 //创建序列化之后的序列化对象
                 System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(T));
                 //将类序列化写入fs中
@@ -107,7 +107,7 @@ namespace iCamera
                 Path = defaultPath;
             }
             //通过参数文件名得到地址名
-            string OneFilePath = Path + "\\" + Name + ".txt";
+            string OneFilePath = Path + "/" + Name + ".txt";
             //声明流文件
             FileStream fi = null;
             para = default(T);

@@ -229,6 +229,20 @@ namespace iCamera
                 {
                     HOperatorSet.MirrorImage(bImage, out bImage, "column");
                 }
+
+                // The Bitmap shows the same frame, mirrored alike, as gray levels through Palette.
+                bmp = new Bitmap(width, height, PixelFormat.Format8bppIndexed);
+                BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+                byte[] row = new byte[width];
+                for (int r = 0; r < height; r++)
+                {
+                    Marshal.Copy(pFrameBuffer + (isRowMirror ? height - 1 - r : r) * width, row, 0, width);
+                    if (isColMirror)
+                        Array.Reverse(row);
+                    Marshal.Copy(row, 0, bmpData.Scan0 + r * bmpData.Stride, width);
+                }
+                bmp.UnlockBits(bmpData);
+                bmp.Palette = Palette;
             }
             catch
             {

@@ -7,8 +7,8 @@ namespace iCamera
     /// </summary>
     public class PartBase : IDisposable
     {
-        internal const string PartRootPath = "D:\\PcbParts\\";
-        internal const string PartRootPathWithoutLast = "D:\\PcbParts";
+        internal const string PartRootPath = "D:/PcbParts/";
+        internal const string PartRootPathWithoutLast = "D:/PcbParts";
         [System.Xml.Serialization.XmlElement]
         public string Name;
         public PartBase()

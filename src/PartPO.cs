@@ -103,9 +103,9 @@ namespace iCamera
         protected string PartSavePath()
         {
             // Nothing is inserted between PartRootPath and Name, so PartRootPath must already end
-            // with a separator. The result always ends with a backslash, so callers append only a
+            // with a separator. The result always ends with a slash, so callers append only a
             // file name.
-            return PartRootPath + Name + "\\";
+            return PartRootPath + Name + "/";
         }
 
         public PartPO()

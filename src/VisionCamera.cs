@@ -670,7 +670,7 @@ namespace iCamera
 			wnd.StartAction();
 		}
 
-		protected static string CameraParSavePath = @"C:\VisionSystem";
+		protected static string CameraParSavePath = @"C:/VisionSystem";
 		protected bool SaveCameraPar()
 		{
 			return FileOperator.Save<CameraPar>(CameraPar, this.CameraName, CameraParSavePath);
@@ -788,7 +788,7 @@ namespace iCamera
 							int TimeOutCount = 0;
 							// TimeOutCount goes up by one for each 1 ms sleep, so 3000 tries comes
 							// to about 3 s per frame, plus loop overhead. A frame that times out
-							// is skipped and its done handle is never set.
+							// is skipped and its done handle is set, its result slot left as made.
 							int TimeOutMilliSec = TRIG_TIME_OUT_MILLISEC;
 							while (true)
 							{
@@ -817,6 +817,7 @@ namespace iCamera
 								{
 									if (TimeOutCount >= TimeOutMilliSec)
 									{
+										InspectionDoneWaitHandle[i].Set();
 										break;
 									}
 									else
