@@ -78,7 +78,7 @@ namespace MVSDK
 
     public static class MvApi
     {
-        private const int FramePeriodMs = 30;
+        private const int FramePeriodMs = 20;
 
         private class Camera
         {
