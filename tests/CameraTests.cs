@@ -13,11 +13,6 @@ namespace iCamera.Tests
         private static readonly byte[] FrameA = TestImages.Board(120, 160, 0);
         private static readonly byte[] FrameB = TestImages.Board(60, 80, 45);
 
-        private static byte[] Turned(byte[] frame)
-        {
-            return frame.Reverse().ToArray();
-        }
-
         [Fact]
         public void VisionCameraOpensAtFrameSizeAndKeepsItsShutter()
         {
@@ -59,8 +54,8 @@ namespace iCamera.Tests
             HObject a, b;
             Assert.True(camera.GetImage(out a, 0, false, true));
             Assert.True(camera.GetImage(out b, 0, false, true));
-            Assert.Equal(Turned(FrameA), TestImages.Pixels(a));
-            Assert.Equal(Turned(FrameB), TestImages.Pixels(b));
+            Assert.Equal(TestImages.Turned(FrameA), TestImages.Pixels(a));
+            Assert.Equal(TestImages.Turned(FrameB), TestImages.Pixels(b));
             Bitmap bmp;
             Assert.True(camera.GetImage(out bmp));
             Assert.Equal(PixelFormat.Format8bppIndexed, bmp.PixelFormat);
@@ -70,7 +65,7 @@ namespace iCamera.Tests
             for (int r = 0; r < height; r++)
                 Marshal.Copy(bd.Scan0 + r * bd.Stride, gray, r * width, width);
             bmp.UnlockBits(bd);
-            Assert.Equal(Turned(FrameA), gray);
+            Assert.Equal(TestImages.Turned(FrameA), gray);
             camera.SetMirror(false, false);
             camera.SetGain(2);
             camera.SetCameraOutPut(1, true);
@@ -97,7 +92,7 @@ namespace iCamera.Tests
             HObject img;
             Assert.True(camera.GetImage(out img));
             byte[] pixels = TestImages.Pixels(img);
-            Assert.True(pixels.SequenceEqual(Turned(FrameA)) || pixels.SequenceEqual(Turned(FrameB)));
+            Assert.True(pixels.SequenceEqual(TestImages.Turned(FrameA)) || pixels.SequenceEqual(TestImages.Turned(FrameB)));
             Assert.True(camera.GetImageNoWait(out img));
         }
     }

@@ -19,12 +19,20 @@ namespace iCamera.Tests
         {
             string dir = Make();
             Directory.SetCurrentDirectory(dir);
-            string camera = Path.Combine(dir, "cameras", "Camera0");
+            Environment.SetEnvironmentVariable("MVSDK_CAMERA_DIR", Path.Combine(dir, "cameras"));
+            AddCamera(0, frames);
+            return dir;
+        }
+
+        /// <summary>
+        /// Camera index of the current folder's cameras serves the given frames.
+        /// </summary>
+        public static void AddCamera(int index, params byte[][] frames)
+        {
+            string camera = Path.Combine("cameras", "Camera" + index);
             Directory.CreateDirectory(camera);
             for (int i = 0; i < frames.Length; i++)
                 TestImages.SaveFrame(Path.Combine(camera, "frame" + i + ".png"), frames[i]);
-            Environment.SetEnvironmentVariable("MVSDK_CAMERA_DIR", Path.Combine(dir, "cameras"));
-            return dir;
         }
     }
 }

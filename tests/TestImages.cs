@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using HalconDotNet;
 
@@ -47,6 +48,14 @@ namespace iCamera.Tests
             if ((u - 15) * (u - 15) + (v + 5) * (v + 5) <= 9)
                 return 10;
             return Blocks[Math.Min(3, (int)((v + 20) / 10)), Math.Min(5, (int)((u + 30) / 10))] == 1 ? 160 : 40;
+        }
+
+        /// <summary>
+        /// The frame turned by 180 degrees, as the cameras' default mirroring gives it.
+        /// </summary>
+        public static byte[] Turned(byte[] frame)
+        {
+            return frame.Reverse().ToArray();
         }
 
         public static HObject ToHObject(byte[] data, int width = Width, int height = Height)
