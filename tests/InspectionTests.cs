@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -132,6 +133,111 @@ namespace iCamera.Tests
             Assert.Equal(1, window.defectResultArrCircleCell[0].DefectCount);
             Assert.InRange(window.defectResultArrCircleCell[0].DefectArea[0], 20, 40);
             Assert.Equal(1, window.defectResultArrRec2Cell[0].DefectCount);
+        }
+    
+        /// <summary>
+        /// Whether the dialog's debug view shows green (a drawn outline) at an image row within a
+        /// few columns; the view scales the image to its panel.
+        /// </summary>
+        private static bool DebugShowsGreen(Form dialog, int row, int col)
+        {
+            using (var shown = Ui.Shown(Ui.View(Ui.Field<Panel>(dialog, "panel"))))
+            {
+                double scale = (double)shown.Width / TestImages.Width;
+                return Enumerable.Range((int)((col - 1) * scale), (int)(3 * scale))
+                    .Any(c => shown.GetPixel(c, (int)((row + 0.5) * scale)).ToArgb() == System.Drawing.Color.Green.ToArgb());
+            }
+        }
+
+        [Fact]
+        public void MeasurementSetupShowsEditsLiveThenSavesOrPutsBack()
+        {
+            VisionCamera camera = Camera(0);
+            InspectionWindow saved = null;
+            bool before = true, after = false;
+            string orgLength = null;
+            Ui.Script(form,
+                () => Ui.Handle(Ui.Open<FrmMeasure>(), "btnRec2_Click"),
+                () =>
+                {
+                    before = DebugShowsGreen(Ui.Open<FrmMeasure>(), 145, 182);
+                    var rect = Ui.Open<FormRectangle2>();
+                    Ui.Field<TrackBar>(rect, "trackCol").Value = 25;
+                    Ui.Handle(rect, "trackCol_Scroll");
+                },
+                () => after = DebugShowsGreen(Ui.Open<FrmMeasure>(), 145, 182),
+                () =>
+                {
+                    Ui.Handle(Ui.Open<FormRectangle2>(), "btnSave_Click");
+                    Ui.Handle(Ui.Open<FrmMeasure>(), "btnMeasurePar_Click");
+                },
+                () =>
+                {
+                    var settings = Ui.Open<FormMeasureSetting>();
+                    Ui.Field<TextBox>(settings, "txtOrgLength").Text = "1";
+                    Ui.Handle(settings, "btnGetOrgLength_Click");
+                    orgLength = Ui.Field<TextBox>(settings, "txtOrgLength").Text;
+                    Ui.Handle(settings, "btnSave_Click");
+                },
+                () => Ui.Handle(Ui.Open<FrmMeasure>(), "btnSave_Click"));
+            camera.SetMeasureRec2(windows[0], parts[0], 0, w => saved = w);
+            Assert.Same(windows[0], saved);
+            Assert.False(before);
+            Assert.True(after);
+            Assert.InRange(double.Parse(orgLength), 39, 41);
+            MeasureRec2MinMax measure = windows[0].MeasureList[0];
+            Assert.Equal(25, measure.Rec2.iCol);
+            Assert.InRange(measure.MeasurePar.OrgLength, 39, 41);
+            saved = null;
+            Ui.Script(form,
+                () => Ui.Field<TextBox>(Ui.Open<FrmMeasure>(), "txtName").Text = "renamed",
+                () => Ui.Handle(Ui.Open<FrmMeasure>(), "btnCancel_Click"));
+            camera.SetMeasureRec2(windows[0], parts[0], 0, w => saved = w);
+            Assert.Null(saved);
+            Assert.Equal("width", windows[0].MeasureList[0].Name);
+            Assert.Equal(25, windows[0].MeasureList[0].Rec2.iCol);
+        }
+
+        [Fact]
+        public void DefectCellSetupShowsEditsLiveThenSavesOrPutsBack()
+        {
+            VisionCamera camera = Camera(0);
+            InspectionWindow saved = null;
+            bool before = true, after = false;
+            Ui.Script(form,
+                () =>
+                {
+                    var dialog = Ui.Open<FrmCellInspectionSetting>();
+                    before = DebugShowsGreen(dialog, 115, 141);
+                    Ui.Field<NumericUpDown>(dialog, "numCol").Value = -15;
+                    Ui.Field<NumericUpDown>(dialog, "numMinArea").Value = 50;
+                },
+                () => after = DebugShowsGreen(Ui.Open<FrmCellInspectionSetting>(), 115, 141),
+                () => Ui.Handle(Ui.Open<FrmCellInspectionSetting>(), "btnSave_Click"));
+            camera.SetRec2CircleInspection(false, windows[0], parts[0], 0, w => saved = w);
+            Assert.Same(windows[0], saved);
+            Assert.False(before);
+            Assert.True(after);
+            CellInspectionParCircleRoi circle = windows[0].CellInspectionCircleList[0];
+            Assert.Equal(new iCircle { iRow = -5, iCol = -15, iRadius = 4.5 }, circle.Circle);
+            Assert.Equal(50, circle.MinArea);
+            Assert.Equal(15, circle.DynThreshold);
+            saved = null;
+            double width = 0;
+            Ui.Script(form,
+                () => Ui.Handle(Ui.Open<FrmCellInspectionSetting>(), "btnRec2_Click"),
+                () =>
+                {
+                    var rect = Ui.Open<FormRectangle2>();
+                    Ui.Field<TrackBar>(rect, "trackLen1").Value = 10;
+                    Ui.Handle(rect, "trackLen1_Scroll");
+                    width = windows[0].CellInspectionRec2List[0].Rec2.iWidth;
+                    Ui.Handle(Ui.Open<FrmCellInspectionSetting>(), "btnCancel_Click");
+                });
+            camera.SetRec2CircleInspection(true, windows[0], parts[0], 0, w => saved = w);
+            Assert.Null(saved);
+            Assert.Equal(10, width);
+            Assert.Equal(4, windows[0].CellInspectionRec2List[0].Rec2.iWidth);
         }
     }
 }

@@ -73,5 +73,26 @@ namespace iCamera.Tests
             control.DrawToBitmap(bmp, new Rectangle(Point.Empty, control.Size));
             return bmp;
         }
+    
+        /// <summary>
+        /// A dialog's own control or other field, by name.
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Runs a dialog's own event handler, such as "btnSave_Click".
+        /// </summary>
+        public static void Handle(object owner, string handler)
+        {
+            owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { owner, EventArgs.Empty });
+        }
+
+        public static T Open<T>() where T : Form
+        {
+            return Application.OpenForms.OfType<T>().Last();
+        }
     }
 }
