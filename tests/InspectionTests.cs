@@ -137,10 +137,13 @@ namespace iCamera.Tests
     
         /// <summary>
         /// Whether the dialog's debug view shows green (a drawn outline) at an image row within a
-        /// few columns; the view scales the image to its panel.
+        /// few columns; the view scales the image to its panel. The view redraws in the
+        /// background, so a wait may be given for the green to show.
         /// </summary>
-        private static bool DebugShowsGreen(Form dialog, int row, int col)
+        private static bool DebugShowsGreen(Form dialog, int row, int col, int waitMilliseconds = 0)
         {
+            for (int i = 0; i < waitMilliseconds / 20 && !DebugShowsGreen(dialog, row, col); i++)
+                Thread.Sleep(20);
             using (var shown = Ui.Shown(Ui.View(Ui.Field<Panel>(dialog, "panel"))))
             {
                 double scale = (double)shown.Width / TestImages.Width;
@@ -165,7 +168,7 @@ namespace iCamera.Tests
                     Ui.Field<TrackBar>(rect, "trackCol").Value = 25;
                     Ui.Handle(rect, "trackCol_Scroll");
                 },
-                () => after = DebugShowsGreen(Ui.Open<FrmMeasure>(), 145, 182),
+                () => after = DebugShowsGreen(Ui.Open<FrmMeasure>(), 145, 182, 3000),
                 () =>
                 {
                     Ui.Handle(Ui.Open<FormRectangle2>(), "btnSave_Click");
@@ -212,7 +215,7 @@ namespace iCamera.Tests
                     Ui.Field<NumericUpDown>(dialog, "numCol").Value = -15;
                     Ui.Field<NumericUpDown>(dialog, "numMinArea").Value = 50;
                 },
-                () => after = DebugShowsGreen(Ui.Open<FrmCellInspectionSetting>(), 115, 141),
+                () => after = DebugShowsGreen(Ui.Open<FrmCellInspectionSetting>(), 115, 141, 3000),
                 () => Ui.Handle(Ui.Open<FrmCellInspectionSetting>(), "btnSave_Click"));
             camera.SetRec2CircleInspection(false, windows[0], parts[0], 0, w => saved = w);
             Assert.Same(windows[0], saved);

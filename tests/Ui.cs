@@ -41,7 +41,7 @@ namespace iCamera.Tests
         }
 
         /// <summary>
-        /// Runs the steps one after another on the form's thread, 150 ms apart.
+        /// Runs the steps one after another on the form's thread, 200 ms apart.
         /// </summary>
         public static void Script(Form form, params Action[] steps)
         {
@@ -49,7 +49,7 @@ namespace iCamera.Tests
             {
                 foreach (var step in steps)
                 {
-                    Thread.Sleep(150);
+                    Thread.Sleep(200);
                     form.BeginInvoke(step);
                 }
             }) { IsBackground = true }.Start();
