@@ -111,7 +111,7 @@ namespace iCamera
                 ParSave(Window);
             if (ParChange != null)
                 ParChange(Window);
-            this.Dispose();
+            this.Close();
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace iCamera
                 Window.CellInspectionRec2List[index] = (CellInspectionParRec2Roi)orgCell;
             else
                 Window.CellInspectionCircleList[index] = (CellInspectionParCircleRoi)orgCell;
-            this.Dispose();
+            this.Close();
         }
     }
 }

@@ -57,7 +57,7 @@ namespace iCamera
                 ParSave(Window);
             if (ParChange != null)
                 ParChange(Window);
-            this.Dispose();
+            this.Close();
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace iCamera
         private void btnCancel_Click(object sender, EventArgs e)
         {
             Window.MeasureList[measureIndex] = orgMeasure;
-            this.Dispose();
+            this.Close();
         }
     }
 }
