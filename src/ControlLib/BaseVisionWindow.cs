@@ -114,14 +114,14 @@ namespace ControlLib
 
         /// <summary>
         /// Runs the end action once, outside the view lock, so a loop that still adds to the view
-        /// can finish.
+        /// can finish; not from the finalizer.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             Action end = null;
             lock (viewLock)
             {
-                if (!bIsDisposed)
+                if (!bIsDisposed && disposing)
                 {
                     bIsDisposed = true;
                     end = endAction;
