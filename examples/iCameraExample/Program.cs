@@ -60,17 +60,24 @@ namespace iCameraExample
         /// </summary>
         private void Setting(Action action)
         {
-            foreach (Control view in panel.Controls.Cast<Control>().ToList())
-                view.Dispose();
+            ClearPanel(panel);
             action();
             Live();
         }
 
         private void Live()
         {
-            foreach (Control view in panel.Controls.Cast<Control>().ToList())
-                view.Dispose();
+            ClearPanel(panel);
             cameras[0].SetRoiShowWnd(panel, new[] { window });
+        }
+
+        /// <summary>
+        /// Disposes the views in a panel, which stops their loops.
+        /// </summary>
+        private static void ClearPanel(Panel target)
+        {
+            foreach (Control view in target.Controls.Cast<Control>().ToList())
+                view.Dispose();
         }
 
         private void LoadParts()
@@ -89,8 +96,7 @@ namespace iCameraExample
             var record = new InlinePart(windows, windows);
             for (int camera = 0; camera < cameras.Length; camera++)
             {
-                foreach (Control view in (camera == 0 ? panel : resultPanel).Controls.Cast<Control>().ToList())
-                    view.Dispose();
+                ClearPanel(camera == 0 ? panel : resultPanel);
                 cameras[camera].SetResltWnd(camera == 0 ? panel : resultPanel);
                 iPt[] pts;
                 double[] angle, score;

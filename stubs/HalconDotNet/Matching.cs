@@ -12,7 +12,7 @@ namespace HalconDotNet
     internal class ModelLevel
     {
         public double[] Dy, Dx, Gy, Gx, T;
-        public double AngleStep;
+        public double AngleStep, Radius;
     }
 
     internal class MatchModel
@@ -160,8 +160,8 @@ namespace HalconDotNet
                 double norm = Math.Sqrt(t.Sum(v => (v - mean) * (v - mean)));
                 lv.T = t.Select(v => norm > 1e-9 ? (v - mean) / norm : 0).ToArray();
             }
-            double radius = Math.Max(1, lv.Dy.Select((d, i) => Math.Sqrt(d * d + lv.Dx[i] * lv.Dx[i])).DefaultIfEmpty(1).Max());
-            lv.AngleStep = Math.Atan(1.0 / radius);
+            lv.Radius = Math.Max(1, lv.Dy.Select((d, i) => Math.Sqrt(d * d + lv.Dx[i] * lv.Dx[i])).DefaultIfEmpty(1).Max());
+            lv.AngleStep = Math.Atan(1.0 / lv.Radius);
             return lv;
         }
 
@@ -292,7 +292,7 @@ namespace HalconDotNet
             int top = Levels.Count - 1, s = 1 << top;
             int r1, c1, r2, c2;
             domain.Bounds(out r1, out c1, out r2, out c2);
-            double radius = Levels[0].Dy.Select((d, i) => Math.Sqrt(d * d + Levels[0].Dx[i] * Levels[0].Dx[i])).DefaultIfEmpty(1).Max();
+            double radius = Levels[0].Radius;
             int margin = (int)Math.Ceiling(radius) + 2 * s + 2;
             int R0 = Math.Max(0, r1 - margin), C0 = Math.Max(0, c1 - margin);
             int Hc = Math.Min(image.Height, r2 + margin + 1) - R0, Wc = Math.Min(image.Width, c2 + margin + 1) - C0;
