@@ -72,6 +72,7 @@ namespace iCamera
                 {
                     Palette.Entries[i] = Color.FromArgb(255, i, i, i);
                 }
+                m_Bmp.Dispose();
 
                 //枚举相机
                 //设备信息
@@ -215,19 +216,23 @@ namespace iCamera
                 int width = pFrameHead.iWidth;
                 int height = pFrameHead.iHeight;
 
-                // The image is built from pFrameBuffer at one byte per pixel, using the width and
-                // height reported in the frame header.
-                HOperatorSet.GenImage1(out bImage, "byte", width, height, pFrameBuffer);
+                // The image is built from the processed frame in m_ImageBuffer at one byte per pixel,
+                // using the width and height reported in the frame header.
+                HOperatorSet.GenImage1(out bImage, "byte", width, height, m_ImageBuffer);
 
                 // Row mirroring is applied before column mirroring. With both enabled the result
                 // equals a 180 degree rotation.
                 if (isRowMirror)
                 {
-                    HOperatorSet.MirrorImage(bImage, out bImage, "row");
+                    HObject mImage = bImage;
+                    HOperatorSet.MirrorImage(mImage, out bImage, "row");
+                    mImage.Dispose();
                 }
                 if (isColMirror)
                 {
-                    HOperatorSet.MirrorImage(bImage, out bImage, "column");
+                    HObject mImage = bImage;
+                    HOperatorSet.MirrorImage(mImage, out bImage, "column");
+                    mImage.Dispose();
                 }
 
                 // The Bitmap shows the same frame, mirrored alike, as gray levels through Palette.
@@ -236,7 +241,7 @@ namespace iCamera
                 byte[] row = new byte[width];
                 for (int r = 0; r < height; r++)
                 {
-                    Marshal.Copy(pFrameBuffer + (isRowMirror ? height - 1 - r : r) * width, row, 0, width);
+                    Marshal.Copy(m_ImageBuffer + (isRowMirror ? height - 1 - r : r) * width, row, 0, width);
                     if (isColMirror)
                         Array.Reverse(row);
                     Marshal.Copy(row, 0, bmpData.Scan0 + r * bmpData.Stride, width);
@@ -254,9 +259,17 @@ namespace iCamera
                 bool bOrginLock = false;
                 try
                 {
-                    // The stored image is replaced under ImageLock, so readers copying under the
-                    // same lock never see a half-updated pair.
+                    // The stored image is replaced, and the old one freed, under ImageLock, so readers
+                    // copying under the same lock never see a half-updated pair or a freed image.
                     Monitor.Enter(ImageLock, ref bOrginLock);
+                    if (h_Image != null)
+                    {
+                        h_Image.Dispose();
+                    }
+                    if (CameraBmp != null)
+                    {
+                        CameraBmp.Dispose();
+                    }
 
                     System.Threading.Tasks.Parallel.For(0, 2, (i) =>
                         {

@@ -189,14 +189,25 @@ namespace iCamera
 
                         if (isRowMirror)
                         {
-                            HOperatorSet.MirrorImage(ho_Image, out ho_Image, "row");
+                            HObject ho_Grabbed = ho_Image;
+                            HOperatorSet.MirrorImage(ho_Grabbed, out ho_Image, "row");
+                            ho_Grabbed.Dispose();
                         }
 
                         if (isColMirror)
                         {
-                            HOperatorSet.MirrorImage(ho_Image, out ho_Image, "column");
+                            HObject ho_Grabbed = ho_Image;
+                            HOperatorSet.MirrorImage(ho_Grabbed, out ho_Image, "column");
+                            ho_Grabbed.Dispose();
                         }
                         
+                        // Published only after mirroring, so readers only ever receive mirrored
+                        // frames; the previous frame is freed under the same lock.
+                        if (CurrentImg != null)
+                        {
+                            CurrentImg.Dispose();
+                        }
+                        CurrentImg = ho_Image;//显示当前采到的图像
                     }
                     finally
                     {
@@ -205,9 +216,6 @@ namespace iCamera
                             Monitor.Exit(imgLock);
                         }
                     }
-                    // Published only after mirroring, so readers only ever receive mirrored
-                    // frames.
-                    CurrentImg = ho_Image;//显示当前采到的图像
                     CaptureDone.Set();//图像捕获完成
                 }
             }
@@ -506,8 +514,13 @@ namespace iCamera
                     {
                         try
                         {
-                            mView.AddViewImage(CurrentImg);
-                            mView.Repaint(true);
+                            // Drawn under imgLock, so the capture thread cannot free the frame
+                            // while it is shown.
+                            lock (imgLock)
+                            {
+                                mView.AddViewImage(CurrentImg);
+                                mView.Repaint(true);
+                            }
                         }
                         catch
                         {

@@ -8,15 +8,22 @@ namespace HalconDotNet
 {
     public class HObject : IDisposable
     {
-        internal readonly List<object> Items;
+        private List<object> items;
+        /// <summary>
+        /// The objects; a disposed HObject is uninitialized, and using it throws.
+        /// </summary>
+        internal List<object> Items
+        {
+            get { return items ?? throw new HOperatorException("uninitialized object"); }
+        }
 
         public HObject()
         {
-            Items = new List<object>();
+            items = new List<object>();
         }
         internal HObject(IEnumerable<object> items)
         {
-            Items = items.ToList();
+            this.items = items.ToList();
         }
         internal HObject(object item) : this(new[] { item })
         {
@@ -24,6 +31,7 @@ namespace HalconDotNet
 
         public void Dispose()
         {
+            items = null;
         }
 
         internal Image FirstImage()
