@@ -25,7 +25,6 @@ namespace iCamera
             this.ParSave = ParSave;
             this.GetOrgLength = GetOrgLength;
             orgMeasure = Window.MeasureList[measureIndex].Clone();
-            orgMeasure.Name = Window.MeasureList[measureIndex].Name;
             txtName.Text = orgMeasure.Name;
         }
 

@@ -110,11 +110,15 @@ namespace iCamera
             }
             catch
             {
+                HOperatorSet.CloseMeasure(MeasureHandle);
                 return false;
             }
             // At least two edges are needed to form a pair.
             if (RowEdge.TupleLength() <= 1)
+            {
+                HOperatorSet.CloseMeasure(MeasureHandle);
                 return false;
+            }
             HTuple SortIndex;
             if (MeasurePar.XDirection)//在x方向移动搜索
             {
@@ -141,6 +145,7 @@ namespace iCamera
         public MeasureRec2MinMax Clone()
         {
             MeasureRec2MinMax clone = new MeasureRec2MinMax();
+            clone.Name = this.Name;
             clone.Rec2 = this.Rec2;
             clone.MeasurePar.measureMinWidth = this.MeasurePar.measureMinWidth;
             clone.MeasurePar.Sigma = this.MeasurePar.Sigma;
