@@ -27,9 +27,8 @@ namespace iCamera
             try
             {
                 FileAttributes attr = File.GetAttributes(path);
-                // Equality only matches a plain directory; a directory with other attribute bits
-                // set falls to File.Delete, which throws and returns false.
-                if (attr == FileAttributes.Directory)
+                // Any directory, whatever other attribute bits it has, is deleted with its contents.
+                if ((attr & FileAttributes.Directory) == FileAttributes.Directory)
                     Directory.Delete(path, true);
                 else
                 {

@@ -60,14 +60,14 @@ namespace iCamera
 
         private void FormRectangle2_Load(object sender, EventArgs e)
         {
-            // Assigning a TrackBar value outside its range throws ArgumentOutOfRangeException. The
-            // ranges are angle 0..180, lengths 0..3000, row and column -1500..1500. The int casts
-            // drop the fraction, so 12.9 shows as 12.
-            trackAngle.Value = (int)this.orgRec2.Angle;
-            trackLen1.Value = (int)this.orgRec2.iWidth;
-            trackLen2.Value = (int)this.orgRec2.iHeight;
-            trackRow.Value = (int)(this.orgRec2.iRow);
-            trackCol.Value = (int)(this.orgRec2.iCol);
+            // Assigning a TrackBar value outside its range throws ArgumentOutOfRangeException, so
+            // each value is held to its slider's range: angle 0..180, lengths 0..3000, row and
+            // column -1500..1500. The int casts drop the fraction, so 12.9 shows as 12.
+            trackAngle.Value = Math.Min(Math.Max((int)this.orgRec2.Angle, trackAngle.Minimum), trackAngle.Maximum);
+            trackLen1.Value = Math.Min(Math.Max((int)this.orgRec2.iWidth, trackLen1.Minimum), trackLen1.Maximum);
+            trackLen2.Value = Math.Min(Math.Max((int)this.orgRec2.iHeight, trackLen2.Minimum), trackLen2.Maximum);
+            trackRow.Value = Math.Min(Math.Max((int)(this.orgRec2.iRow), trackRow.Minimum), trackRow.Maximum);
+            trackCol.Value = Math.Min(Math.Max((int)(this.orgRec2.iCol), trackCol.Minimum), trackCol.Maximum);
         }
 
         private void trackLen1_Scroll(object sender, EventArgs e)

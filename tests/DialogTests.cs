@@ -26,6 +26,15 @@ namespace iCamera.Tests
                 Assert.True(frm.IsDisposed);
                 Assert.Equal(button == "btnSave_Click" ? changed : start, saved);
             }
+            // A rectangle outside the sliders' ranges opens with the sliders at their ends and is
+            // kept as it is until a slider moves.
+            var outside = new iRectangle2 { iRow = 2000, iCol = -7, iWidth = 30, iHeight = 8, Angle = -30 };
+            var far = new FormRectangle2(outside, null, r => saved = r);
+            far.Show();
+            Assert.Equal(1500, Ui.Field<TrackBar>(far, "trackRow").Value);
+            Assert.Equal(0, Ui.Field<TrackBar>(far, "trackAngle").Value);
+            Ui.Handle(far, "btnSave_Click");
+            Assert.Equal(outside, saved);
             var par = new MeasureMinMaxPar(true);
             MeasureMinMaxPar live = par, kept = par;
             foreach (string button in new[] { "btnSave_Click", "btnCancle_Click" })
