@@ -715,7 +715,7 @@ namespace iCamera
 				CameraPar.Shutter = 1000;
 				SaveCameraPar();
 			}
-			Camera.OpenCamera(this.CameraName, CameraPar.Shutter, out iWidth, out iHeight);
+			IsCameraWorking = Camera.OpenCamera(this.CameraName, CameraPar.Shutter, out iWidth, out iHeight);
 			Camera.SetCameraTrigg(true);
 		}
 		/// <summary>
@@ -823,12 +823,13 @@ namespace iCamera
 									else
 									{
 										BaseSleep.Instance.Sleep(1);
-										// On a quit request or a dead camera every done handle is
-										// released, so WaitForInspectionDone and BreakInspection
-										// can return instead of blocking forever.
+										// On a quit request or a dead camera the done handles of
+										// this and the later frames are released, so
+										// WaitForInspectionDone and BreakInspection can return
+										// instead of blocking forever; queued frames set their own.
 										if (IsQuitCapture || !IsCameraWorking)
 										{
-											Parallel.For(0, InspectionDoneWaitHandle.Length, ii =>
+											Parallel.For(i, InspectionDoneWaitHandle.Length, ii =>
 											{
 												InspectionDoneWaitHandle[ii].Set();
 											});
@@ -840,7 +841,7 @@ namespace iCamera
 							}
 							if (IsQuitCapture || !IsCameraWorking)
 							{
-								Parallel.For(0, InspectionDoneWaitHandle.Length, ii =>
+								Parallel.For(i + 1, InspectionDoneWaitHandle.Length, ii =>
 								 {
 									 InspectionDoneWaitHandle[ii].Set();
 								 });

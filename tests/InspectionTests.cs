@@ -83,8 +83,8 @@ namespace iCamera.Tests
         [Fact]
         public void TriggeredCycleInspectsOneFramePerTrigger()
         {
+            // The cycle starts straight after the camera opens, with no image taken before.
             VisionCamera camera = Camera(0);
-            Assert.True(camera.InspectPartPO(windows[0], parts[0]));
             camera.StartInspection(2, windows, parts);
             camera.WaitForPhotoFrame();
             camera.SoftTrig();
@@ -101,6 +101,19 @@ namespace iCamera.Tests
             camera.StartInspection(3, windows, parts);
             camera.WaitForPhotoFrame();
             WithinSeconds(2, camera.BreakInspection);
+        }
+
+        [Fact]
+        public void BreakWaitsForTheFrameStillBeingInspected()
+        {
+            VisionCamera camera = Camera(0);
+            InspectionWindow[] many = Enumerable.Repeat(windows[0], 20).ToArray();
+            camera.StartInspection(2, many, Enumerable.Repeat(parts[0], 20).ToArray());
+            camera.WaitForPhotoFrame();
+            camera.SoftTrig();
+            Thread.Sleep(100);
+            WithinSeconds(30, camera.BreakInspection);
+            Assert.All(camera.GetInspectionResult()[0].IsPartOK, Assert.True);
         }
 
         [Fact]
