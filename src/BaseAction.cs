@@ -96,25 +96,25 @@ namespace iCamera
             {
                 HObject reduceImg;
                 HOperatorSet.ReduceDomain(bimg, Roi, out reduceImg);
-                HTuple Angle, score_ptr;
+                HTuple Angle, score_T;
                 HTuple iRow_T, iCol_T;
                 if(IsShapeModel)
                 {
                     // At most one match is requested, so only the first result is read below.
-                    HOperatorSet.FindShapeModel(reduceImg, model, angleStart, angleExtent, minScore, 1, 0.1, "least_squares", 0, 0.9, out iRow_T, out iCol_T, out Angle, out score_ptr);
+                    HOperatorSet.FindShapeModel(reduceImg, model, angleStart, angleExtent, minScore, 1, 0.1, "least_squares", 0, 0.9, out iRow_T, out iCol_T, out Angle, out score_T);
                 }
                 else
                 {
-                    HOperatorSet.FindNccModel(reduceImg, model, angleStart, angleExtent, minScore, 1, 0.1, "true", 0, out iRow_T, out iCol_T, out Angle, out score_ptr);
+                    HOperatorSet.FindNccModel(reduceImg, model, angleStart, angleExtent, minScore, 1, 0.1, "true", 0, out iRow_T, out iCol_T, out Angle, out score_T);
                 }
                 // An empty result tuple means no match reached minScore.
-                if (score_ptr.TupleLength() <= 0)
+                if (score_T.TupleLength() <= 0)
                     return false;
-                iRow = (double)iRow_T.D;
-                iCol = (double)iCol_T.D;
+                iRow = iRow_T.D;
+                iCol = iCol_T.D;
                 // HALCON returns radians; callers get degrees.
                 iAngle = Angle.D * 180 /Math.PI;
-                score = (double)score_ptr.D;
+                score = score_T.D;
                 return true;
             }
             catch (Exception ee)

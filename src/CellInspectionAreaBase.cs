@@ -226,7 +226,7 @@ namespace iCamera
             HTuple T1, T2;
             HOperatorSet.AffineTransPoint2d(homography, this.Rec2.iRow, this.Rec2.iCol, out T1,out T2);
             //roi位置,可能会超区域
-            HOperatorSet.GenRectangle2(out roi, T1, T2,(double)((Rec2.Angle + currentAngle) / 180 * Math.PI), Rec2.iWidth, Rec2.iHeight);
+            HOperatorSet.GenRectangle2(out roi, T1, T2,(Rec2.Angle + currentAngle) / 180 * Math.PI, Rec2.iWidth, Rec2.iHeight);
         }
         public override CellInspectionAreaBase Clone()
         {

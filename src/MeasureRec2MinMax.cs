@@ -58,7 +58,7 @@ namespace iCamera
             //仿真换矩阵构造2
             HTuple T1, T2;
             HOperatorSet.AffineTransPoint2d(homography, this.Rec2.iRow, this.Rec2.iCol, out T1, out T2);
-            HTuple angle1 = (double)((Rec2.Angle + angle) / 180 * Math.PI);
+            HTuple angle1 = (Rec2.Angle + angle) / 180 * Math.PI;
             //roi位置,可能会超区域
             HOperatorSet.GenRectangle2(out rec2, T1, T2, angle1, Rec2.iWidth, Rec2.iHeight);
             currentCenterPt=new iPt(T1.D,T2.D);
@@ -85,7 +85,7 @@ namespace iCamera
             //仿真换矩阵构造2
             HTuple T1, T2;
             HOperatorSet.AffineTransPoint2d(homography, this.Rec2.iRow, this.Rec2.iCol, out T1, out T2);
-            HTuple angle1 = (double)((Rec2.Angle + angle) / 180 * Math.PI);
+            HTuple angle1 = (Rec2.Angle + angle) / 180 * Math.PI;
             //roi位置,可能会超区域
             HOperatorSet.GenMeasureRectangle2(T1, T2, angle1, Math.Max(Rec2.iWidth, 1), Math.Max(Rec2.iHeight, 1), iWidth, iHeight, "nearest_neighbor", out MeasureHandle);
         }
