@@ -415,8 +415,7 @@ namespace iCamera
         /// <param name="IsUp">输出高电平</param>
         public void SetCameraOutPut(int Index, bool IsUp)
         {
-            string _I = Index.ToString();
-            string OutPutName = "GPO" + _I;
+            string OutPutName = "GPO" + Index.ToString();
             // The level is inverted: IsUp true writes 0 and false writes 1.
             int value = 1;
             if (IsUp)
@@ -558,7 +557,6 @@ namespace iCamera
                                 {
                                     mView.Repaint(true);
                                     mView.Clear();
-                                    mView = new ViewControl17();
                                     mView = null;
                                 }
                             }
@@ -583,7 +581,6 @@ namespace iCamera
                         {
                             mView.Repaint(true);
                             mView.Clear();
-                            mView = new ViewControl17();
                             mView = null;
                         }
                     }

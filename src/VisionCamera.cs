@@ -789,7 +789,6 @@ namespace iCamera
 							// TimeOutCount goes up by one for each 1 ms sleep, so 3000 tries comes
 							// to about 3 s per frame, plus loop overhead. A frame that times out
 							// is skipped and its done handle is set, its result slot left as made.
-							int TimeOutMilliSec = TRIG_TIME_OUT_MILLISEC;
 							while (true)
 							{
 								// PhotoFrameWaitHandle is set on the first pass, once the lock is
@@ -815,7 +814,7 @@ namespace iCamera
 								}
 								else
 								{
-									if (TimeOutCount >= TimeOutMilliSec)
+									if (TimeOutCount >= TRIG_TIME_OUT_MILLISEC)
 									{
 										InspectionDoneWaitHandle[i].Set();
 										break;
@@ -898,11 +897,10 @@ namespace iCamera
 		/// </summary>
 		private void DoInspection( HObject img, int TrigIndex)
 		{
-			int index = TrigIndex;
 			
             WindowDefectResult[] defectResult;
-			InspectPartPO(img, currentInspectionParArr, currentParts, out currentResult[index].PartPos, out currentResult[index].Angle, out currentResult[index].IsPartOK, out currentResult[index].IsPartMix, out currentResult[index].Score,out currentResult[index].MeasureLength,out defectResult,  false);
-			InspectionDoneWaitHandle[index].Set();
+			InspectPartPO(img, currentInspectionParArr, currentParts, out currentResult[TrigIndex].PartPos, out currentResult[TrigIndex].Angle, out currentResult[TrigIndex].IsPartOK, out currentResult[TrigIndex].IsPartMix, out currentResult[TrigIndex].Score,out currentResult[TrigIndex].MeasureLength,out defectResult,  false);
+			InspectionDoneWaitHandle[TrigIndex].Set();
 		}
 		public void WaitForPhotoFrame()
 		{
