@@ -27,7 +27,7 @@ namespace iCamera
         public bool GetPartImage(string Part, out Image partImage)
         {
             // Each part's image is stored as PartName$PartImage.bmp inside the part's own folder.
-            partImage = FileOperator.GetBitmapFromStream("D:/PcbParts/" + Part + "/" + Part + "$PartImage.bmp");
+            partImage = FileOperator.GetBitmapFromStream(PartBase.PartRootPath + Part + "/" + Part + "$PartImage.bmp");
             if (partImage != null)
                 return true;
             return false;
@@ -39,11 +39,11 @@ namespace iCamera
         /// <returns></returns>
         public bool IsPartExsit(string PartName)
         {
-            return Directory.Exists("D:/PcbParts/" + PartName);
+            return Directory.Exists(PartBase.PartRootPath + PartName);
         }
         public bool DeletePart(string PartName)
         {
-            return FileOperator.DeleteFile("D:/PcbParts/" + PartName);
+            return FileOperator.DeleteFile(PartBase.PartRootPath + PartName);
         }
         /// <summary>
         /// 获取已经存在的项目名称
@@ -52,7 +52,7 @@ namespace iCamera
         public List<string> GetPartNames()
         {
             // GetDirectories throws if the root folder does not exist.
-            string path = "D:/PcbParts";
+            string path = PartBase.PartRootPathWithoutLast;
             DirectoryInfo root = new DirectoryInfo(path);
             DirectoryInfo[] SubDirectoryInfo = root.GetDirectories();
             List<string> NameList = new List<string>();
@@ -82,7 +82,7 @@ namespace iCamera
                 Part.Name = Name;
                 // The read replaces Part, so the Name set above is only used to build the file
                 // name; the stored name comes from the file.
-                if (!FileOperator.Read<PartPO>(Part.Name + "$Par", out Part, "D:/PcbParts/" + Part.Name + "/"))
+                if (!FileOperator.Read<PartPO>(Part.Name + "$Par", out Part, PartBase.PartRootPath + Part.Name + "/"))
                 {
                     return false;
                 }
