@@ -120,7 +120,7 @@ namespace iCamera
         {
             if (!System.IO.Directory.Exists(PartRootPath + Name))
                 return false;
-            bool flag = true;
+            bool bSuccess = true;
             #region 读取图片.
             //halcon模型只能这么读取
             try
@@ -130,7 +130,7 @@ namespace iCamera
             }
             catch (Exception ex)
             {
-                flag = false;
+                bSuccess = false;
             }
             #endregion 读取图片.
             #region  读取模型
@@ -140,20 +140,20 @@ namespace iCamera
             }
             catch (Exception ex)
             {
-                flag = false;
+                bSuccess = false;
             }
             try
             {
                 HOperatorSet.ReadShapeModel(PartSavePath() + "PositiveShape", out PositiveShapeModel);
             }
-            catch (Exception ex) { flag = false; }
+            catch (Exception ex) { bSuccess = false; }
             try
             {
                 HOperatorSet.ReadNccModel(PartSavePath() + "OppositeNcc", out OppositeNccModel);
             }
             catch (Exception ex)
             {
-                flag = false;
+                bSuccess = false;
             }
             try
             {
@@ -161,14 +161,14 @@ namespace iCamera
             }
             catch (Exception ex)
             {
-                flag = false;
+                bSuccess = false;
             }
             #endregion 读取模型
             // On any failed read the whole part is disposed, so a half-loaded set of models is not
             // kept.
-            if (!flag)
+            if (!bSuccess)
                 Dispose();
-            return flag;
+            return bSuccess;
         }
         /// <summary>
         /// 保存数据的方法..
@@ -180,10 +180,10 @@ namespace iCamera
             // still leave some files updated on disk.
             if (!System.IO.Directory.Exists(PartRootPath + Name))
                 System.IO.Directory.CreateDirectory(PartRootPath + Name);
-            bool flag = true;
+            bool bSuccess = true;
             // 序列号文件..
             if (!FileOperator.Save<PartPO>(this, Name + "$Par", PartSavePath()))
-                flag = false;
+                bSuccess = false;
 
             #region 保存模板和模型..
             try
@@ -194,7 +194,7 @@ namespace iCamera
             }
             catch
             {
-                flag = false;
+                bSuccess = false;
             }
             // A missing model counts as a failed save, but the remaining models are still written.
             if (OppositeShapeModel != null)
@@ -205,12 +205,12 @@ namespace iCamera
                 }
                 catch (Exception ex)
                 {
-                    flag = false;
+                    bSuccess = false;
                 }
             }
             else
             {
-                flag = false;
+                bSuccess = false;
             }
             if (OppositeNccModel != null)
             {
@@ -218,11 +218,11 @@ namespace iCamera
                 {
                     HOperatorSet.WriteNccModel(OppositeNccModel, PartSavePath() + "OppositeNcc");
                 }
-                catch (Exception ex) { flag = false; }
+                catch (Exception ex) { bSuccess = false; }
             }
             else
             {
-                flag = false;
+                bSuccess = false;
             }
             if (PositiveShapeModel != null)
             {
@@ -230,11 +230,11 @@ namespace iCamera
                 {
                     HOperatorSet.WriteShapeModel(PositiveShapeModel, PartSavePath() + "PositiveShape");
                 }
-                catch (Exception ex) { flag = false; }
+                catch (Exception ex) { bSuccess = false; }
             }
             else
             {
-                flag = false;
+                bSuccess = false;
             }
 
             if (PositiveNccModel != null)
@@ -243,14 +243,14 @@ namespace iCamera
                 {
                     HOperatorSet.WriteNccModel(PositiveNccModel, PartSavePath() + "PositiveNcc");
                 }
-                catch (Exception ex) { flag = false; }
+                catch (Exception ex) { bSuccess = false; }
             }
             else
             {
-                flag = false;
+                bSuccess = false;
             }
             #endregion 保存模板和模型..
-            return flag;
+            return bSuccess;
         }
     }
 }
